@@ -1,4 +1,4 @@
-using solvaRel.Text.Json;
+using System.Text.Json;
 using System;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
