@@ -48,11 +48,13 @@ namespace solvaRel.VoiceAssistant.Soji.Tests
         void StartSoji(string args)
         {
             string command = $"echo $$; exec mono '{Path.Combine(Bin, "Soji.exe")}' {args}";
-            soji = Process.Start(new ProcessStartInfo("script", $"-qec \"{command}\" /dev/null") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            Process process = Process.Start(new ProcessStartInfo("script", $"-qec \"{command}\" /dev/null") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            lock (output) output.Clear();
+            soji = process;
             new Thread(() =>
             {
                 int c;
-                while ((c = soji.StandardOutput.Read()) >= 0)
+                while ((c = process.StandardOutput.Read()) >= 0)
                 {
                     lock (output) output.Append((char)c);
                 }
@@ -127,7 +129,6 @@ namespace solvaRel.VoiceAssistant.Soji.Tests
             Assert.Equal("geheim", CredentialManager.ReadCredential("soji").Password);
             Quit();
 
-            output.Clear();
             StartSoji("x");
             WaitFor("Okay: 1");
             Assert.DoesNotContain("Username: ", Quit());
@@ -157,9 +158,9 @@ namespace solvaRel.VoiceAssistant.Soji.Tests
             Assert.Contains("Bye, gute Nacht!", all);
             Assert.DoesNotContain("Exception", all);
             Type("\r");
+            Assert.True(soji.WaitForExit(10000));
 
             File.Delete(Path.Combine(dir, "prtg.txt"));
-            output.Clear();
             StartSoji("x");
             Assert.Contains("UriFormatException", WaitFor(" === press enter"));
             Type("\r");
