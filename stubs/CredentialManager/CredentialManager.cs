@@ -24,18 +24,20 @@ namespace Meziantou.Framework.Win32
 
         public static Credential ReadCredential(string applicationName)
         {
-            if (!File.Exists(PathOf(applicationName)))
+            string path = PathOf(applicationName);
+            if (!File.Exists(path))
             {
                 return null;
             }
-            string[] lines = File.ReadAllLines(PathOf(applicationName));
+            string[] lines = File.ReadAllLines(path);
             return new Credential { UserName = lines[0], Password = lines[1] };
         }
 
         public static void WriteCredential(string applicationName, string userName, string secret, string comment, CredentialPersistence persistence)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(PathOf(applicationName)));
-            File.WriteAllLines(PathOf(applicationName), new[] { userName, secret });
+            string path = PathOf(applicationName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllLines(path, new[] { userName, secret });
         }
 
         public static void DeleteCredential(string applicationName)
