@@ -87,19 +87,20 @@ namespace solvaRel.VoiceAssistant.Soji
             request.Credentials = CredentialCache.DefaultCredentials;
             
             // Get the response.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-            // Get the stream containing content returned by the server.
-            System.IO.Stream dataStream = response.GetResponseStream();
-            // Open the stream using a StreamReader for easy access.
-            System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
-            // Read the content.
-            string responseFromServer = reader.ReadToEnd();
-            // Cleanup the streams and the response.
-            reader.Close();
-            dataStream.Close();
-            response.Close();
-            return responseFromServer;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            {
+                // Get the stream containing content returned by the server.
+                System.IO.Stream dataStream = response.GetResponseStream();
+                // Open the stream using a StreamReader for easy access.
+                System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
+                // Read the content.
+                string responseFromServer = reader.ReadToEnd();
+                // Cleanup the streams and the response.
+                reader.Close();
+                dataStream.Close();
+                response.Close();
+                return responseFromServer;
+            }
         }
 
         public bool ValidateServerCertificate(Object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
