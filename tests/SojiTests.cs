@@ -42,6 +42,7 @@ namespace solvaRel.VoiceAssistant.Soji.Tests
             File.WriteAllText(Path.Combine(dir, "sensors.json"), sensors);
             server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(Bin, "PrtgServer.exe")}\" admin geheim sensors.json") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true });
             server.StandardOutput.ReadLine();
+            Process.Start("cert-sync", $"--user \"{Path.Combine(Bin, "localhost.cer")}\"").WaitForExit();
         }
 
         // Starts the program in a terminal that script gives it; its first line is the program's process id.

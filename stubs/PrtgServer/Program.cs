@@ -1,8 +1,11 @@
 // Stand-in for a PRTG Network Monitor server, which can't be had here. It
 // answers the one call the voice assistant makes, /api/table.json, on
-// localhost:8765: 401 when the username or password query value is not the
-// account it was started with, else {"sensors": ...} with the sensors file,
-// read afresh on each request.
+// https://localhost:8765 with the self-signed certificate localhost.cer (its
+// key, localhost.pvk, is this stand-in's own and guards nothing), which it puts
+// where Mono's HttpListener looks for port 8765's certificate; a client trusts
+// it with `cert-sync --user localhost.cer`. It answers 401 when the username
+// or password query value is not the account it was started with, else
+// {"sensors": ...} with the sensors file, read afresh on each request.
 // Usage: mono PrtgServer.exe <username> <password> <sensors.json>
 using System;
 using System.IO;
@@ -15,10 +18,14 @@ namespace PrtgServer
     {
         static void Main(string[] args)
         {
+            string certificates = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+            Directory.CreateDirectory(certificates);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "localhost.cer"), Path.Combine(certificates, "8765.cer"), true);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "localhost.pvk"), Path.Combine(certificates, "8765.pvk"), true);
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://localhost:8765/");
+            listener.Prefixes.Add("https://localhost:8765/");
             listener.Start();
-            Console.WriteLine("PRTG stand-in listening on http://localhost:8765/");
+            Console.WriteLine("PRTG stand-in listening on https://localhost:8765/");
             while (true)
             {
                 HttpListenerContext context = listener.GetContext();
