@@ -156,7 +156,7 @@ namespace solvaRel.VoiceAssistant.Soji
             if (File.Exists(".\\prtg.txt"))
             {
                 string raw = File.ReadAllText(".\\prtg.txt");
-                return raw;
+                return raw.Trim();
             } else
             {
                 return "";

@@ -112,7 +112,7 @@ namespace solvaRel.VoiceAssistant.Soji.Tests
         public void LogInAsksStoresAndAsksAgainAfterWrongPassword()
         {
             StartServer("[{\"objid\": 1, \"sensor\": \"Ping\", \"status\": \"OK\"}]");
-            File.WriteAllText(Path.Combine(dir, "prtg.txt"), "localhost:8765");
+            File.WriteAllText(Path.Combine(dir, "prtg.txt"), "localhost:8765\n");
             StartSoji("x");
             WaitFor("Username: ");
             Type("admin\r");
