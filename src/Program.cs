@@ -9,20 +9,20 @@ namespace solvaRel.VoiceAssistant.Soji
 {
     class Program
     {
-        static SpeechSynthesizer s = new SpeechSynthesizer();
+        static SpeechSynthesizer synthesizer = new SpeechSynthesizer();
         static void Main(string[] args)
         {
-            bool needInput = false;
-            while (!needInput)
+            bool finished = false;
+            while (!finished)
             {
                 try
                 {
-                    s.SelectVoiceByHints(VoiceGender.Female, VoiceAge.Teen);
+                    synthesizer.SelectVoiceByHints(VoiceGender.Female, VoiceAge.Teen);
                     string user = "";
                     string password = "";
                     var cred = Meziantou.Framework.Win32.CredentialManager.ReadCredential("soji");
                     Console.Title = $"{AssemblyInfo.AssemblyTitle} {AssemblyInfo.AssemblyVersion} alpha";
-                    s.SpeakAsync("Herzlich Willkommen!");
+                    synthesizer.SpeakAsync("Herzlich Willkommen!");
                     Player.Play(solvaRel.VoiceAssistant.Soji.Properties.Sounds.start);
                     if (args.Length == 0)
                     {
@@ -37,11 +37,11 @@ namespace solvaRel.VoiceAssistant.Soji
                         password = cred.Password;
                     } else
                     {
-                        s.SpeakAsync("Benutzername eingeben");
+                        synthesizer.SpeakAsync("Benutzername eingeben");
                         Console.Write("Username: ");
                         user = InputText();
                         Player.Play(solvaRel.VoiceAssistant.Soji.Properties.Sounds.enter);
-                        s.SpeakAsync("Passwort eingeben");
+                        synthesizer.SpeakAsync("Passwort eingeben");
                         Console.Write("Passwort: ");
                         password = InputPassword();
                         Player.Play(solvaRel.VoiceAssistant.Soji.Properties.Sounds.enter);
@@ -49,13 +49,13 @@ namespace solvaRel.VoiceAssistant.Soji
                     }
                     Console.Clear();
                     Player.Play(solvaRel.VoiceAssistant.Soji.Properties.Sounds.load);
-                    s.SpeakAsync("Hallo, ich bin Soji. Aktuell ist alles im grünen Bereich.");
+                    synthesizer.SpeakAsync("Hallo, ich bin Soji. Aktuell ist alles im grünen Bereich.");
                     PrtgClient prtgClient = new PrtgClient(ReadConfig(), user, password, true);
-                    DateTime lastcheck = DateTime.Now;
+                    DateTime nextCheck = DateTime.Now;
                     do
                     {
                         DateTime now = DateTime.Now;
-                        int diff = (int)(lastcheck - now).TotalSeconds;
+                        int diff = (int)(nextCheck - now).TotalSeconds;
                         if(diff < 1)
                         {
                             Console.Clear();
@@ -63,12 +63,12 @@ namespace solvaRel.VoiceAssistant.Soji
                             Console.WriteLine("========================");
                           
                             prtgClient.GetSensors();
-                            lastcheck = now.AddSeconds(60);
+                            nextCheck = now.AddSeconds(60);
                         }
 
 
                     } while (!Console.KeyAvailable || Console.ReadKey().Key != ConsoleKey.Escape);
-                    needInput = true;
+                    finished = true;
                 } catch (System.Net.WebException ex)
                 {
                     if (ex.Status == System.Net.WebExceptionStatus.ProtocolError)
@@ -78,25 +78,25 @@ namespace solvaRel.VoiceAssistant.Soji
                         if(code == 401)
                         {
                             Meziantou.Framework.Win32.CredentialManager.DeleteCredential(("soji"));
-                            s.SpeakAsync("Error: Benutzername oder Passwort falsch.");
+                            synthesizer.SpeakAsync("Error: Benutzername oder Passwort falsch.");
                             Console.WriteLine("Error: Benutzername oder Passwort falsch.");
                         } else
                         {
-                            needInput = true;
+                            finished = true;
                         }
                     } else
                     {
-                        needInput = true;
+                        finished = true;
                     }
 
                 }
                 catch(Exception ex)
                 {
                     Console.Write(ex.ToString());
-                    needInput = true;
+                    finished = true;
                 }
             }
-            s.SpeakAsync("Bye, gute Nacht!");
+            synthesizer.SpeakAsync("Bye, gute Nacht!");
             Console.Write(" === press enter");
             Console.ReadKey();            
         }
