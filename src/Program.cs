@@ -74,10 +74,9 @@ namespace solvaRel.VoiceAssistant.Soji
                     if (ex.Status == System.Net.WebExceptionStatus.ProtocolError)
                     {
                         var resp = (System.Net.HttpWebResponse)ex.Response;
-                        int code = (int)resp.StatusCode;
-                        if(code == 401)
+                        if(resp.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            Meziantou.Framework.Win32.CredentialManager.DeleteCredential(("soji"));
+                            Meziantou.Framework.Win32.CredentialManager.DeleteCredential("soji");
                             synthesizer.SpeakAsync("Error: Benutzername oder Passwort falsch.");
                             Console.WriteLine("Error: Benutzername oder Passwort falsch.");
                         } else
