@@ -23,13 +23,13 @@ namespace solvaRel.VoiceAssistant.Soji
         }
         public void GetPasswordHash()
         {
-            String response = CreateWebRequestObject("https://" + this.Server + "/api/getpasshash.htm?username=" + Uri.EscapeDataString(this.Username ?? "") + "&password=" + Uri.EscapeDataString(this.Password ?? ""));
+            String response = GetResponseText("https://" + this.Server + "/api/getpasshash.htm?username=" + Uri.EscapeDataString(this.Username ?? "") + "&password=" + Uri.EscapeDataString(this.Password ?? ""));
         }
 
         public void GetSensors()
         {
             
-            String response = CreateWebRequestObject("https://" + this.Server + "/api/table.json?content=sensors&columns=objid,sensor,status&username=" + Uri.EscapeDataString(this.Username ?? "") + "&password=" + Uri.EscapeDataString(this.Password ?? ""));
+            String response = GetResponseText("https://" + this.Server + "/api/table.json?content=sensors&columns=objid,sensor,status&username=" + Uri.EscapeDataString(this.Username ?? "") + "&password=" + Uri.EscapeDataString(this.Password ?? ""));
             JsonDocument jd = JsonDocument.Parse(response);
             JsonElement root = jd.RootElement;
 
@@ -77,7 +77,7 @@ namespace solvaRel.VoiceAssistant.Soji
         }
 
 
-        public string CreateWebRequestObject(String url)
+        public string GetResponseText(String url)
         {
             var request = WebRequest.Create(url);
             if (IgnoreCertificateErrors)
